@@ -7,6 +7,83 @@ namespace PhoneListener.Droid
 	{
 		public partial class Styleable
 		{
+
+			public static int[] ActionBar;
+			public static int[] ActionBarLayout;
+			public static int[] ActionMenuItemView;
+			public static int[] ActionMenuView;
+			public static int[] ActionMode;
+			public static int[] ActivityChooserView;
+			public static int[] AlertDialog;
+			public static int[] AnimatedStateListDrawableCompat;
+			public static int[] AnimatedStateListDrawableItem;
+			public static int[] AnimatedStateListDrawableTransition;
+			public static int[] AppBarLayout;
+			public static int[] AppBarLayoutStates;
+			public static int[] AppBarLayout_Layout;
+			public static int[] AppCompatImageView;
+			public static int[] AppCompatSeekBar;
+			public static int[] AppCompatTextHelper;
+			public static int[] AppCompatTextView;
+			public static int[] AppCompatTheme;
+			public static int[] BottomAppBar;
+			public static int[] BottomNavigationView;
+			public static int[] BottomSheetBehavior_Layout;
+			public static int[] ButtonBarLayout;
+			public static int[] CardView;
+			public static int[] Chip;
+			public static int[] ChipGroup;
+			public static int[] CollapsingToolbarLayout;
+			public static int[] CollapsingToolbarLayout_Layout;
+			public static int[] ColorStateListItem;
+			public static int[] CompoundButton;
+			public static int[] CoordinatorLayout;
+			public static int[] CoordinatorLayout_Layout;
+			public static int[] DesignTheme;
+			public static int[] DrawerArrowToggle;
+			public static int[] FloatingActionButton;
+			public static int[] FloatingActionButton_Behavior_Layout;
+			public static int[] FlowLayout;
+			public static int[] FontFamily;
+			public static int[] FontFamilyFont;
+			public static int[] ForegroundLinearLayout;
+			public static int[] GradientColor;
+			public static int[] GradientColorItem;
+			public static int[] ItemsViewRendererTheme;
+			public static int[] LinearLayoutCompat;
+			public static int[] LinearLayoutCompat_Layout;
+			public static int[] ListPopupWindow;
+			public static int[] MaterialButton;
+			public static int[] MaterialCardView;
+			public static int[] MaterialComponentsTheme;
+			public static int[] MenuGroup;
+			public static int[] MenuItem;
+			public static int[] MenuView;
+			public static int[] NavigationView;
+			public static int[] PopupWindow;
+			public static int[] PopupWindowBackgroundState;
+			public static int[] RecycleListView;
+			public static int[] RecyclerView;
+			public static int[] ScrimInsetsFrameLayout;
+			public static int[] ScrollingViewBehavior_Layout;
+			public static int[] ScrollViewRendererTheme;
+			public static int[] SearchView;
+			public static int[] Snackbar;
+			public static int[] SnackbarLayout;
+			public static int[] Spinner;
+			public static int[] StateListDrawable;
+			public static int[] StateListDrawableItem;
+			public static int[] SwitchCompat;
+			public static int[] TabItem;
+			public static int[] TabLayout;
+			public static int[] TextAppearance;
+			public static int[] TextInputLayout;
+			public static int[] ThemeEnforcement;
+			public static int[] Toolbar;
+			public static int[] View;
+			public static int[] ViewBackgroundHelper;
+			public static int[] ViewStubCompat;
+
 			static Styleable()
 			{
 				ActionBar = new int[] { 2130903089, 2130903090, 2130903091, 2130903186, 2130903187, 2130903188, 2130903189, 2130903190, 2130903191, 2130903205, 2130903210, 2130903211, 2130903222, 2130903264, 2130903269, 2130903274, 2130903275, 2130903277, 2130903287, 2130903297, 2130903332, 2130903344, 2130903361, 2130903365, 2130903366, 2130903413, 2130903416, 2130903485, 2130903495 };
@@ -89,6 +166,45 @@ namespace PhoneListener.Droid
 			}
 
 			private Styleable()
+			{
+			}
+		}
+		public partial class Drawable
+		{
+
+			// aapt resource value: 0x7f070000
+			public const int CallLog = 2131165184;
+
+			// aapt resource value: 0x7f070001
+			public const int UnknownCallsIcon = 2131165185;
+
+			// aapt resource value: 0x7f070002
+			public const int calling = 2131165186;
+
+			// aapt resource value: 0x7f070003
+			public const int icon = 2131165187;
+
+			static Drawable()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Drawable()
+			{
+			}
+		}
+		public partial class Raw
+		{
+
+			// aapt resource value: 0x7f0e0000
+			public const int connect = 2131623936;
+
+			static Raw()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Raw()
 			{
 			}
 		}

@@ -10,7 +10,7 @@ using Android.Support.V4.Content;
 using Android.Telephony;
 using PhoneListener.Droid.Services;
 using PhoneListener.Services;
-using PhoneListener.Tools;
+using PhoneListener.Droid.Tools;
 using System;
 using Xamarin.Forms;
 using static Android.Provider.Settings;

@@ -110,14 +110,14 @@ namespace PhoneListener.Droid.Tools
 
                 if (showHeadsUps)
                 {
-                    // This Handler is bound to the calling thread's looper, so this path needs a
-                    // thread that has one.
-                    var handler = new Handler();
+                    // The repeat runs on the timer's thread, which has no looper, so the Handler
+                    // is bound to the main looper.
+                    var handler = new Handler(Looper.MainLooper);
                     handler.PostDelayed(Dismiss, timeout);
                 }
 
                 var notificationManager = NotificationManager.FromContext(mainActivity);
-                notificationManager.Notify(notifiactionId, builder.Build());
+                notificationManager.Notify("X-mart Contact System Mobile", notifiactionId, builder.Build());
             }
             else
             {
@@ -152,8 +152,8 @@ namespace PhoneListener.Droid.Tools
                 var notificationManager = NotificationManager.FromContext(mainActivity);
                 notificationManager.CreateNotificationChannel(notificationChannel);
 
-                // Posted with a tag, and Dismiss cancels by the same tag and id; the pre-8.0 path
-                // posts without a tag.
+                // Posted with a tag, and Dismiss cancels by the same tag and id, as on the pre-8.0
+                // path.
                 notificationManager.Notify("X-mart Contact System Mobile", notifiactionId, builder.Build());
             }
         }

@@ -36,7 +36,7 @@ namespace PhoneListener.Droid.Tools
                     break;
 
                 case CallState.Offhook:
-                    service.FireCallStateChanged(CallStateType.Offhook, phoneNumber);
+                    service.FireCallStateChanged(CallStateType.OfHook, phoneNumber);
                     break;
 
                 case CallState.Ringing:
