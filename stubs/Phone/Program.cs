@@ -2,6 +2,7 @@
 // (stubs/Android), then takes typed commands, one a line, from standard input (see README.md). Each command runs on
 // the main thread; "wait" lets the phone run on while no command comes.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -65,7 +66,7 @@ static class Program
         var command = line.Split(' ')[0];
         var argument = line.Substring(command.Length).Trim();
         var page = isOpen ? Application.Current.MainPage : null;
-        var views = page?.Descendants().ToList() ?? new System.Collections.Generic.List<Element>();
+        var views = page?.Descendants().ToList() ?? new List<Element>();
         var index = argument.Split(' ')[0];
         var rest = argument.Substring(index.Length).Trim();
         T Nth<T>() => int.TryParse(index, out var n) ? views.OfType<T>().ElementAtOrDefault(n - 1) : default;
