@@ -77,16 +77,15 @@ static class Program
                 foreach (var view in views)
                     Show(view);
                 break;
-            case "tap" when views.OfType<Button>().Any(b => b.Text == argument):
-                var button = views.OfType<Button>().First(b => b.Text == argument);
+            case "tap" when views.OfType<Button>().FirstOrDefault(b => b.Text == argument) is Button button:
                 if (button.IsEnabled)
                     button.SendClicked();
                 break;
-            case "pick" when Nth<Picker>() != null && int.TryParse(rest, out var item):
-                Nth<Picker>().SelectedIndex = item;
+            case "pick" when Nth<Picker>() is Picker picker && int.TryParse(rest, out var item):
+                picker.SelectedIndex = item;
                 break;
-            case "type" when Nth<Entry>() != null:
-                Nth<Entry>().Text = rest;
+            case "type" when Nth<Entry>() is Entry entry:
+                entry.Text = rest;
                 break;
             case "grant":
             case "deny":
