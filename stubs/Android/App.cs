@@ -90,6 +90,12 @@ namespace Android.App
         Max = 5,
     }
 
+    public enum NotificationPriority
+    {
+        Default = 0,
+        Max = 2,
+    }
+
     public class Notification
     {
         public const string CategoryCall = "call";

@@ -130,6 +130,7 @@ namespace Android.Telephony
     [Flags]
     public enum PhoneStateListenerFlags
     {
+        None = 0,
         CallState = 32,
     }
 

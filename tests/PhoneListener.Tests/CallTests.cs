@@ -69,7 +69,7 @@ namespace PhoneListener.Tests
             var lines = Run(Started + "ring 555010100; answer 555010100; wait 1100; hangup 555010100; ring 123; hangup 123; wait 2500");
 
             Assert.Equal(1, lines.Count("TOAST Rozmowa trwała"));
-            Assert.Equal("TOAST Rozmowa trwała 1 sekundy ", lines[6]);
+            Assert.Equal("TOAST Rozmowa trwała 1 sekunda ", lines[6]);
             Assert.Equal(1, lines.Skip(7).Count("TOAST Dzwoni 123"));
         }
 

@@ -71,8 +71,8 @@ namespace PhoneListener.Logic
 
         private string ToPrettyFormat(TimeSpan span)
         {
-            // A zero span yields an explicit text instead of an empty string.
-            if (span == TimeSpan.Zero) return "0 sekund";
+            // A span under one second yields an explicit text instead of an empty string.
+            if (span < TimeSpan.FromSeconds(1)) return "0 sekund";
 
             StringBuilder sb = new StringBuilder();
             if (span.Days > 0)
@@ -81,22 +81,28 @@ namespace PhoneListener.Logic
             }
             if (span.Hours > 0)
             {
-                // Counts above 4 take the plural form ending, 2 to 4 the other; 3 hours gives "3
-                // godziny", 5 gives "5 godzin".
-                sb.AppendFormat("{0} {1} ", span.Hours, span.Hours > 4 ? "godzin" : "godziny");
+                // 1 takes the singular, counts ending in 2 to 4 (but not 12 to 14) the other plural
+                // form; 1 hour gives "1 godzina", 3 gives "3 godziny", 5 gives "5 godzin".
+                sb.AppendFormat("{0} {1} ", span.Hours, Form(span.Hours, "godzina", "godziny", "godzin"));
             }
             if (span.Minutes > 0)
             {
-                sb.AppendFormat("{0} {1} ", span.Minutes, span.Minutes > 4 ? "minut" : "minuty");
+                sb.AppendFormat("{0} {1} ", span.Minutes, Form(span.Minutes, "minuta", "minuty", "minut"));
             }
             if (span.Seconds > 0)
             {
-                sb.AppendFormat("{0} {1} ", span.Seconds, span.Seconds > 4 ? "sekund" : "sekundy");
+                sb.AppendFormat("{0} {1} ", span.Seconds, Form(span.Seconds, "sekunda", "sekundy", "sekund"));
             }
 
             // Each part ends with a space, so the result has a trailing space; 90 seconds gives "1
-            // minuty 30 sekund ".
+            // minuta 30 sekund ".
             return sb.ToString();
+        }
+
+        private static string Form(int count, string one, string few, string many)
+        {
+            if (count == 1) return one;
+            return count % 10 >= 2 && count % 10 <= 4 && count / 10 % 10 != 1 ? few : many;
         }
 
         #endregion Convert TimeSpan

@@ -226,7 +226,7 @@ namespace PhoneListener.Droid.Services
                         .SetContentText(messageBody)
                         .SetAutoCancel(true)
                         .SetLargeIcon(BitmapFactory.DecodeResource(activity.Resources, Resource.Drawable.icon))
-                        .SetOngoing(true)
+                        .SetOngoing(false)
                         .SetContentIntent(pendingIntent);
 
                 if (Build.VERSION.SdkInt >= BuildVersionCodes.O)

@@ -71,9 +71,12 @@ namespace PhoneListener.Droid.Services
 
         public override void OnDestroy()
         {
-            // Deactivated rather than unregistered, so later callbacks are ignored.
+            // Deactivated and unregistered, so a later start registers the only listener.
             if (phoneCallListener != null)
+            {
                 phoneCallListener.IsActive = false;
+                ((TelephonyManager)GetSystemService(TelephonyService)).Listen(phoneCallListener, PhoneStateListenerFlags.None);
+            }
 
             PhoneCallService.SendNotificationInternal("Zakończono usługę");
 

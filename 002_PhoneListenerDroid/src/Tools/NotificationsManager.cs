@@ -104,7 +104,7 @@ namespace PhoneListener.Droid.Tools
                     .SetSmallIcon(Resource.Drawable.calling)
                     .SetContentText(messageBody)
                     .SetAutoCancel(true)
-                    .SetPriority((int)channelImportance)
+                    .SetPriority((int)(headUps ? NotificationPriority.Max : NotificationPriority.Default))
                     .SetCategory(Notification.CategoryCall)
                     .SetContentIntent(contentIntent);
 
@@ -133,7 +133,7 @@ namespace PhoneListener.Droid.Tools
                     .SetContentText(messageBody)
                     .SetAutoCancel(true)
                     .SetLargeIcon(BitmapFactory.DecodeResource(mainActivity.Resources, Resource.Drawable.UnknownCallsIcon))
-                    .SetOngoing(true)
+                    .SetOngoing(false)
                     .SetCategory(Notification.CategoryCall)
                     .SetContentIntent(contentIntent);
 
