@@ -18,11 +18,11 @@ namespace PhoneListener.ViewModels
 
         protected BaseViewModel()
         {
-            OnAppearingCommand = new Command(OnAppearingAsync);
+            OnAppearingCommand = new Command(OnAppearing);
             OnDisappearingCommand = new Command(OnDisappearing);
         }
 
-        protected virtual void OnAppearingAsync()
+        protected virtual void OnAppearing()
         {
         }
 

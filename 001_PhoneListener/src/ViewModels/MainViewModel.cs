@@ -36,9 +36,8 @@ namespace PhoneListener.ViewModels
             // Resolving the platform service must precede creating the presenter, which subscribes
             // to its events in its own constructor.
             phoneCallService = DependencyService.Get<IPhoneCallService>();
-            // The presenter is kept alive only by its subscription to CallStateChanged; this local
-            // is never read again.
-            var service = new PhoneCallsPresenter(phoneCallService);
+            // The presenter is kept alive only by its subscription to CallStateChanged.
+            new PhoneCallsPresenter(phoneCallService);
 
             RunServiceCommand = new Command(RunService);
             KillServiceCommand = new Command(KillService);
@@ -48,11 +47,11 @@ namespace PhoneListener.ViewModels
 
         #region Overrides
 
-        protected override void OnAppearingAsync()
+        protected override void OnAppearing()
         {
             // Messages from the platform service keep the running flag in step when the service
             // starts or stops outside this view.
-            MessagingCenter.Subscribe<object, bool>(this, "IPhoneCallService", (vm, isRunning) =>
+            MessagingCenter.Subscribe<object, bool>(this, "IPhoneCallService", (sender, isRunning) =>
             {
                 IsServiceRunning = isRunning;
             });
@@ -88,7 +87,7 @@ namespace PhoneListener.ViewModels
         public string PromptLocked
         { get { return "Gdy zablokowany"; } }
 
-        public string PrmoptUnlocked
+        public string PromptUnlocked
         { get { return "Gdy odblokowany"; } }
 
         public int PhoneViewIdLocked
