@@ -93,7 +93,7 @@ namespace PhoneListener.Droid.Services
 
                 // The request is asynchronous, so false means the user has been asked and the
                 // result arrives later in the activity's permission callback with request code 1.
-                ActivityCompat.RequestPermissions((Activity)MainActivity.Instance, new[] { permission }, 1);
+                ActivityCompat.RequestPermissions(MainActivity.Instance, new[] { permission }, 1);
                 return false;
             }
             return true;
@@ -201,7 +201,7 @@ namespace PhoneListener.Droid.Services
                           .SetSmallIcon(Resource.Drawable.CallLog)
                           .SetContentText(messageBody)
                           .SetAutoCancel(true)
-                          .SetPriority(2)
+                          .SetPriority((int)NotificationPriority.Max)
                           .SetContentIntent(pendingIntent);
 
                 var notificationManager = NotificationManager.FromContext(activity);

@@ -14,7 +14,7 @@ namespace PhoneListener.Droid.Tools
         /// All notifications share this id, so each new one replaces the previous one instead of
         /// stacking.
         /// </summary>
-        private static int notifiactionId = 4321;
+        private static int notificationId = 4321;
         /// <summary>
         /// Milliseconds; used both as the repeat interval and as how long a heads-up stays before
         /// it is removed.
@@ -86,7 +86,6 @@ namespace PhoneListener.Droid.Tools
 
             const ActivityFlags notificationIntentFlags = ActivityFlags.NewTask;
 
-            var showHeadsUps = headUps;
             var channelId = headUps ? NOTIFICATION_CHANNEL_ID_HEADS : NOTIFICATION_CHANNEL_ID_SILENT;
             var channelName = headUps ? CHANNEL_NAME_HEADS : CHANNEL_NAME_SILENT;
             var channelImportance = headUps ? NotificationImportance.Max : NotificationImportance.Default;
@@ -108,7 +107,7 @@ namespace PhoneListener.Droid.Tools
                     .SetCategory(Notification.CategoryCall)
                     .SetContentIntent(contentIntent);
 
-                if (showHeadsUps)
+                if (headUps)
                 {
                     // The repeat runs on the timer's thread, which has no looper, so the Handler
                     // is bound to the main looper.
@@ -117,7 +116,7 @@ namespace PhoneListener.Droid.Tools
                 }
 
                 var notificationManager = NotificationManager.FromContext(mainActivity);
-                notificationManager.Notify("X-mart Contact System Mobile", notifiactionId, builder.Build());
+                notificationManager.Notify("X-mart Contact System Mobile", notificationId, builder.Build());
             }
             else
             {
@@ -138,7 +137,7 @@ namespace PhoneListener.Droid.Tools
                     .SetContentIntent(contentIntent);
 
                 // SetTimeoutAfter lets the system remove the heads-up itself after the timeout.
-                if (showHeadsUps && channelImportance == NotificationImportance.Max)
+                if (headUps && channelImportance == NotificationImportance.Max)
                     builder.SetTimeoutAfter(timeout);
 
                 // Creating a channel that already exists leaves its importance and sound as they
@@ -154,7 +153,7 @@ namespace PhoneListener.Droid.Tools
 
                 // Posted with a tag, and Dismiss cancels by the same tag and id, as on the pre-8.0
                 // path.
-                notificationManager.Notify("X-mart Contact System Mobile", notifiactionId, builder.Build());
+                notificationManager.Notify("X-mart Contact System Mobile", notificationId, builder.Build());
             }
         }
 
@@ -163,7 +162,7 @@ namespace PhoneListener.Droid.Tools
             MainActivity mainActivity = MainActivity.Instance;
 
             var notificationManager = NotificationManager.FromContext(mainActivity);
-            notificationManager.Cancel("X-mart Contact System Mobile", notifiactionId);
+            notificationManager.Cancel("X-mart Contact System Mobile", notificationId);
         }
     }
 }
